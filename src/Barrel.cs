@@ -45,6 +45,8 @@ public class Barrel : MonoBehaviour
     }
     public void Explosion()
     {
+        // Set here too, so that a barrel set off by a neighbour is re-armed by Init.
+        explosion = true;
         // Runs 0.1 s after the trigger. Disabling the collider first keeps OverlapSphere from
         // returning this barrel, so chained explosions don't reach it again.
         DOVirtual.DelayedCall(0.1f, () => {

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Vehicle2DParts : MonoBehaviour
+{
+    public Wheel2D[] wheels;
+}
