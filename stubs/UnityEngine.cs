@@ -261,16 +261,20 @@ public static class Physics
     {
         hit = new RaycastHit { distance = maxDistance };
         bool found = false;
+        Vector3 unit = direction * (1 / direction.magnitude);
         foreach (Collider c in Colliders().Where(c => c.gameObject.layer != 2))
         {
+            Vector3 min = c.min - origin, max = c.max - origin;
             float near = 0, far = hit.distance;
             for (int i = 0; i < 3; i++)
             {
-                float d = direction[i] / direction.magnitude, low = (c.min[i] - origin[i]) / d, high = (c.max[i] - origin[i]) / d;
-                if (d == 0 && (c.min[i] > origin[i] || c.max[i] < origin[i])) far = -1;
-                if (d == 0) continue;
-                near = Math.Max(near, Math.Min(low, high));
-                far = Math.Min(far, Math.Max(low, high));
+                if (unit[i] == 0)
+                {
+                    if (min[i] > 0 || max[i] < 0) far = -1;
+                    continue;
+                }
+                near = Math.Max(near, Math.Min(min[i] / unit[i], max[i] / unit[i]));
+                far = Math.Min(far, Math.Max(min[i] / unit[i], max[i] / unit[i]));
             }
             if (near <= far) (hit.distance, found) = (near, true);
         }
@@ -280,8 +284,11 @@ public static class Physics
     public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit) => Raycast(start, end - start, out hit, (end - start).magnitude);
 
     public static Collider[] OverlapSphere(Vector3 position, float radius) => Colliders().Where(c =>
-        (new Vector3(Mathf.Clamp(position.x, c.min.x, c.max.x), Mathf.Clamp(position.y, c.min.y, c.max.y),
-            Mathf.Clamp(position.z, c.min.z, c.max.z)) - position).magnitude <= radius).ToArray();
+    {
+        Vector3 min = c.min, max = c.max;
+        Vector3 nearest = new(Math.Clamp(position.x, min.x, max.x), Math.Clamp(position.y, min.y, max.y), Math.Clamp(position.z, min.z, max.z));
+        return (nearest - position).magnitude <= radius;
+    }).ToArray();
 
     /// <summary>
     /// Moves the bodies, then sends OnCollisionEnter to both objects of each pair of colliders, one
