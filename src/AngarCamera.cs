@@ -67,6 +67,7 @@ public class AngarCamera : MonoBehaviour {
 	float posYR;
 	float posYS;
 	bool flag;
+	Tween sizeTween;
 	void Update () {
 
 		float val = 0;
@@ -82,7 +83,9 @@ public class AngarCamera : MonoBehaviour {
 			// Only sizes from 6 to 30 start a tween. For example, a hit at 12 with koef 2 gives
 			// size 6.
 			if (posYS >= 6f && posYS <= 30f) {
-				DOVirtual.Float (GetComponent<Camera> ().orthographicSize, posYS, 2f, UpdateSizeCamera).OnComplete (() => {});
+				// One size tween at a time: the new one replaces the last.
+				if (sizeTween != null) sizeTween.Kill ();
+				sizeTween = DOVirtual.Float (GetComponent<Camera> ().orthographicSize, posYS, 2f, UpdateSizeCamera).OnComplete (() => {});
 				flag = true;
 			}
 		} else {
@@ -91,7 +94,8 @@ public class AngarCamera : MonoBehaviour {
 			// tween.
 			if(GetComponent<Camera>().orthographicSize != 6f && flag){
 				flag = false;
-				DOVirtual.Float(GetComponent<Camera>().orthographicSize, 6f, 3f, UpdateSizeCamera).OnComplete(()=> {
+				if (sizeTween != null) sizeTween.Kill ();
+				sizeTween = DOVirtual.Float(GetComponent<Camera>().orthographicSize, 6f, 3f, UpdateSizeCamera).OnComplete(()=> {
 					
 				});
 			}

@@ -29,7 +29,7 @@ public class ParalaxPlan : MonoBehaviour
         BackgroundGroup.position = new Vector3(CamPos.x + Offset.x, CamPos.y + Offset.y, BackgroundGroup.position.z);
         for (int i = 0; i < BacksT.Length; i++)
         {
-            BacksT[i].localPosition = Vector2.right * (i * SpriteShift + i * Overlap);
+            BacksT[i].localPosition = Vector2.right * (i * SpriteShift);
             BacksSR[i].sprite = Sprites[ActiveSprite];            
             SpawnDecoration(i);
         }
@@ -39,7 +39,7 @@ public class ParalaxPlan : MonoBehaviour
     public void MoveBackground(Vector2 shift, Vector2 CamPos, float max_paralax) 
     {
         tmpV3 = BackgroundGroup.position;
-        if (shift.x > 0) tmpV3.x -= shift.x * secondPlanParalax + Offset.x;
+        if (shift.x > 0) tmpV3.x -= shift.x * secondPlanParalax;
         // At shift.y 1 the group sits at camera y plus offset. Lower values shift it by up to
         // y_max_shift times (1 - paralax/max), e.g. half for 2 of 4.
         tmpV3.y = (CamPos.y + Offset.y) + ((1f - (secondPlanParalax / max_paralax)) * (1f - shift.y))*y_max_shift;

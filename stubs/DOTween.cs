@@ -19,6 +19,9 @@ public class Tween
         onComplete = action;
         return this;
     }
+
+    /// <summary>Stops the tween where it is, with no more calls back.</summary>
+    public void Kill() => DOVirtual.tweens.Remove(this);
 }
 
 public static class DOVirtual

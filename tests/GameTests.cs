@@ -105,6 +105,10 @@ public class GameTests
         Run("push 0 -8", "step 50", "push 0 0", "step 150");
         Assert.Equal(1, At("car", 2));
         Assert.Equal(6, At("size"));
+        // Landing's ease back must not pull the size down in the next flight.
+        game.angarCamera.koef = 0.25f;
+        Run("push 0 13", "step 10", "push 0 -13", "step 10", "push 0 13", "step 40", "push 0 0", "step 110");
+        Assert.InRange(At("size"), 25, 30);
     }
 
     [Fact]
@@ -136,7 +140,9 @@ public class GameTests
     [Fact]
     public void LeftmostTileWrapsToTheRightOffScreen()
     {
+        game.paralaxPlans[0].Offset = new(1, 0);
         Run("push 10 0", "step 100");
+        Assert.Equal(11, At("tiles"));
         Assert.True(At("tiles") < At("tiles", 2));
         Run("step 100");
         Assert.True(At("tiles") > At("tiles", 4));
