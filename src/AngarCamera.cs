@@ -60,7 +60,7 @@ public class AngarCamera : MonoBehaviour {
 	public bool carIsGround = true;
 
 
-	void CAmeraSize () {
+	void CameraSize () {
 	}
 	
 	float posYTemp;
@@ -129,7 +129,7 @@ public class AngarCamera : MonoBehaviour {
 			// The offset is added after rotation, so it stays in world space.
 			Vector3 position = rotation * negDistance + target.position + offSetCamera;
 
-			CAmeraSize ();
+			CameraSize ();
 
 			transform.rotation = rotation;
 			transform.position = position;
