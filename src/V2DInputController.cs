@@ -39,18 +39,15 @@ public class V2DInputController : MonoBehaviour {
     public void Spring(){
         wheelB.radius = 0.9f;
         wheelF.radius = 0.9f;
-        TweenCallback SpringAnim = () => {
+        DOVirtual.DelayedCall(0.1f, () => {
               wheelB.radius = 0.62f;
               wheelF.radius = 0.62f;
-        };
-
-        DOVirtual.DelayedCall(0.1f, SpringAnim);
+        });
 
     }
 
     void Update()
     {
-		var x = Input.GetAxis("Vertical");
         h = Input.GetAxis("Horizontal");
         // Torque comes only from the value last passed to Gas, reapplied every frame.
         vehicle.SetTorque(gas);
