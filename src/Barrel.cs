@@ -57,8 +57,8 @@ public class Barrel : MonoBehaviour
             GameObject ob = Instantiate(efs, gameObject.transform.position, Quaternion.identity) as GameObject;
             PlaygroundController.Instance.Points += 5;
 
-            Collider[] cola = Physics.OverlapSphere(transform.position,radius);
-                                foreach (Collider col in cola)
+            Collider[] colliders = Physics.OverlapSphere(transform.position,radius);
+                                foreach (Collider col in colliders)
                                 {
                                     Rigidbody rb = col.rigidbody;
                                     gameObject.SetActive(false);
