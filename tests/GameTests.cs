@@ -6,7 +6,7 @@ using Xunit;
 // The engine stand-in's state is shared by every level.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One short test a job, on the example's level and through its commands.</summary>
+/// <summary>Tests of the game on the example's level and through its commands.</summary>
 public class GameTests
 {
     PlaygroundController game = Program.BuildLevel();
